@@ -4,18 +4,13 @@ using System.IO;
 using Foundation;
 using AppKit;
 using Syncfusion.HtmlConverter;
-using Syncfusion.Pdf.Tables;
 using Syncfusion.Pdf.Interactive;
-using Syncfusion.Pdf.Graphics;
-using Syncfusion.Drawing;
 using MacMBoxExport;
 using System.Threading;
 using Aspose.Email;
-using Aspose.Email.Vcard;
 using Aspose.Email.Mapi;
 using Aspose.Email.Clients;
 using Aspose.Email.Clients.Imap;
-using Aspose.Email.Outlook;
 
 namespace MacMBoxExport
 {

@@ -5,15 +5,12 @@ using System.Collections.Generic;
 using System.Text;
 using Foundation;
 using AppKit;
-using ObjCRuntime;
 using System.Runtime;
 using System.Security.Permissions;
 using System.Security.Principal;
 
 
-using Aspose.Email.Clients.Smtp;
 using Aspose.Email;
-using Aspose.Email.Live.Demos.UI;
 using Aspose.Email.Mapi;
 using Syncfusion.HtmlConverter;
 using Syncfusion.Pdf;
