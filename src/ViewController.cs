@@ -159,7 +159,7 @@ namespace MacMBoxExport
         {
             try
             {
-                Process.Start(Constants.BUYURL);
+                Process.Start(new ProcessStartInfo(Constants.BUYURL) { UseShellExecute = true });
             }
             catch (Exception err)
             {
@@ -173,7 +173,7 @@ namespace MacMBoxExport
         {
             try
             {
-                Process.Start(Constants.HELPURL);
+                Process.Start(new ProcessStartInfo(Constants.HELPURL) { UseShellExecute = true });
             }
             catch (Exception err)
             {
@@ -252,7 +252,7 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            if (!FindFileInInputListFin(Tab2RootEntry.Files))
+                            if (Tab2RootEntry.State && !FindFileInInputListFin(Tab2RootEntry.Files))
                             {
                                 inputListFin.Add(Tab2RootEntry.Files);
                                 ItemSelected = true;
@@ -281,6 +281,7 @@ namespace MacMBoxExport
                     NextButton.Enabled = true;
                     NextButton.Hidden = false;
                     NextButton.Title = "Export";
+                    return;
                 }
             }
             catch (Exception err)
@@ -581,7 +582,7 @@ namespace MacMBoxExport
                 }
                 else if (StopButton.Title == "Show Report")
                 {
-                    Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/MBOXConverter/SavingLog.txt");
+                    Process.Start(new ProcessStartInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/MBOXConverter/SavingLog.txt") { UseShellExecute = true });
                 }
             }
             catch (Exception err)
@@ -596,7 +597,7 @@ namespace MacMBoxExport
         {
             try
             {
-                Process.Start(Constants.SUPPORTURL);
+                Process.Start(new ProcessStartInfo(Constants.SUPPORTURL) { UseShellExecute = true });
             }
             catch (Exception err)
             {

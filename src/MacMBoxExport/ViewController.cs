@@ -733,7 +733,7 @@ namespace MacMBoxExport {
                     var resp = alert.RunModal ();
                 }
                 if(iRtnVal==1000){
-                    Process.Start(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop)+"/TalsaTix/MBOXConverter/SavingLog.txt");
+                    Process.Start(new ProcessStartInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop)+"/TalsaTix/MBOXConverter/SavingLog.txt") { UseShellExecute = true });
                 }
                 if(iExportType!=9) {
                     Process.Start(strDestFilePath);                
