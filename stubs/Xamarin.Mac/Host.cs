@@ -93,16 +93,16 @@ namespace AppKit
         public static void Run()
         {
             storyboard = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Main.storyboard"));
-            var main = Load(storyboard.Root.Attribute("initialViewController").Value);
-            main.Controller.View.Window = new NSWindow();
-            windows.Add(main);
-            Appear(main.Controller);
             new Thread(() =>
             {
                 string line;
                 while ((line = Console.In.ReadLine()) != null) Post(line);
                 Post(EndOfInput);
             }) { IsBackground = true }.Start();
+            var main = Load(storyboard.Root.Attribute("initialViewController").Value);
+            main.Controller.View.Window = new NSWindow();
+            windows.Add(main);
+            Appear(main.Controller);
             while (true)
             {
                 object item = Take(false, DateTime.MaxValue);

@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace MacMBoxExport.Tests
+{
+    // Page 3's Export and page 4: the mails reach the Yahoo Mail account (Dovecot here).
+    public class ExportTests
+    {
+        static string Export(App app, string email, string password) =>
+            $"type Tab3Box4EditEmail {email}\ntype Tab3Box4EditPassword {password}\nclick NextButton\n";
+
+        [Fact]
+        public void ExportUploadsTheFirst25MailsOfEachFileIntoDateFolders()
+        {
+            var app = new App();
+            string big = app.Mbox("big.mbox", 30), small = app.Mbox("small.mbox", 3);
+            string folder = Path.Combine(app.Home, "data/Mail");
+            app.Mbox("Mail/Sub/x.mbox", 2);
+            app.Mbox("Mail/Y.mbox/mbox", 4);
+            string output = app.Run($"click Tab1AddFolder\n{folder}\n" + App.ToPage3("Tab1AddFiles", big, small)
+                + Export(app, app.User, App.Password) + "wait Conversion Complete\nOk\n\nshow\n");
+
+            Assert.Contains("ALERT Informational: Conversion Complete", output);
+            Assert.Contains("ALERT Informational: Trial version", output);
+            Assert.Contains($"  0: {folder}/Sub/x.mbox | 2 | 2 | Complete\n", output);
+            Assert.Contains($"  2: {big} | 30 | 25 | Complete\n  3: {small} | 3 | 3 | Complete\n", output);
+            var mailbox = app.Mailbox(app.User + "@yahoo.com");
+            string date = mailbox.Keys.Single(k => !k.Contains('/') && k != "INBOX");
+            Assert.Equal(25, mailbox[date + "/big.mbox"]);
+            Assert.Equal(3, mailbox[date + "/small.mbox"]);
+            Assert.Equal(2, mailbox[date + "/Sub/x.mbox"]);
+            Assert.Equal(4, mailbox[date + "/Y.mbox"]);
+            Assert.Contains("Total Messages Converted : 25/30", File.ReadAllText(Path.Combine(app.LogFolder, "SavingLog.txt")));
+            Assert.Contains(Path.Combine(app.LogFolder, "SavingLog.txt"), app.Opened(1));
+        }
+
+        [Fact]
+        public void AnUntickedFileIsNotExported()
+        {
+            var app = new App();
+            string a = app.Mbox("a.mbox", 1), b = app.Mbox("b.mbox", 1);
+            string output = app.Run($"click Tab1AddFiles\n{a};{b}\nclick NextButton\nwait tab \"Choose Files\"\nclick Tab2Table 1\nclick NextButton\n"
+                + Export(app, app.User + "@yahoo.com", App.Password) + "wait Conversion Complete\nCancel\n\nshow\n");
+            Assert.Contains($"(1 rows) File | Total mails | Converted mails | Status\n  0: {a} | 1 | 1 | Complete\n", output);
+            Assert.DoesNotContain(b, output.Substring(output.LastIndexOf("tab ")));
+        }
+
+        [Fact]
+        public void ExportAsksForTheEmailThenThePassword()
+        {
+            var app = new App();
+            string output = app.Run(App.ToPage3("Tab1AddFiles", app.Mbox("a.mbox", 1)) + "click NextButton\n\n"
+                + $"type Tab3Box4EditEmail {app.User}\nclick NextButton\n\nshow\n");
+            Assert.Contains("ALERT Warning: You have not entered IMAP email address.\n  [1000] OK\nALERT Warning: You have not entered IMAP password.", output);
+            Assert.Contains("tab \"Saving Option\"", output.Substring(output.LastIndexOf("window")));
+        }
+
+        [Theory]
+        [InlineData("wrong", null, "Email or password is wrong.")]
+        [InlineData("secret", "1", "Please check your internet connection or IMAP host address.")]
+        public void AFailedLoginAlertsAndGoesBackToPage3(string password, string port, string alert)
+        {
+            var app = new App();
+            string output = app.Run(App.ToPage3("Tab1AddFiles", app.Mbox("a.mbox", 1)) + Export(app, app.User, password == "secret" ? App.Password : password)
+                + "wait Authentication failed\n\nwait tab \"Saving Option\"\nshow\n", port);
+            Assert.Contains($"ALERT Warning: Authentication failed\n  {alert}", output);
+            Assert.Contains("NextButton button \"Export\"", output.Substring(output.LastIndexOf("window")));
+            Assert.DoesNotContain("Conversion Complete", output);
+        }
+
+        [Fact]
+        public void StopAbortsTheFileThenShowReportOpensTheLog()
+        {
+            var app = new App();
+            var files = Enumerable.Range(0, 3).Select(i => app.Mbox($"long{i}.mbox", 30)).ToArray();
+            string output = app.Run(App.ToPage3("Tab1AddFiles", files) + Export(app, app.User, App.Password)
+                + "wait InProgress\nclick StopButton\nOk\nwait Conversion Aborted\nCancel\n\nshow\nclick StopButton\n");
+            Assert.Contains("ALERT Informational: Aborted\n  Are you sure, you want to stop ?", output);
+            Assert.Contains(" | Aborted\n", output);
+            Assert.Contains("StopButton button \"Show Report\"", output);
+            Assert.True(app.Mailbox(app.User + "@yahoo.com").Values.Sum() < 75);
+            Assert.Contains(Path.Combine(app.LogFolder, "SavingLog.txt"), app.Opened(1));
+        }
+
+        [Fact]
+        public void BackFromPage4ReturnsToPage3ToExportAgain()
+        {
+            var app = new App();
+            string output = app.Run(App.ToPage3("Tab1AddFiles", app.Mbox("a.mbox", 1)) + Export(app, app.User, App.Password)
+                + "wait Conversion Complete\nCancel\n\nclick BackButton\nshow\n");
+            string last = output.Substring(output.LastIndexOf("window"));
+            Assert.Contains("tab \"Saving Option\"", last);
+            Assert.Contains("NextButton button \"Export\"", last);
+        }
+    }
+}
