@@ -244,11 +244,10 @@ namespace AppKit
         {
             string what = CanChooseDirectories && !CanChooseFiles ? "folder" : "file";
             Host.Print($"OPEN PANEL: choose {(AllowsMultipleSelection ? "one or several " + what + "s" : "one " + what)} (paths separated by ';', empty line cancels)");
-            string answer = Host.ReadAnswer().Trim();
-            if (answer.Length == 0) return 0;
             var urls = new List<NSUrl>();
-            foreach (string path in answer.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+            foreach (string path in Host.ReadAnswer().Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                 urls.Add(new NSUrl(path));
+            if (urls.Count == 0) return 0;
             Urls = AllowsMultipleSelection ? urls.ToArray() : new[] { urls[0] };
             return 1;
         }

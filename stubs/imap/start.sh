@@ -16,7 +16,8 @@ fi
 mkdir -p "$dir/run" "$dir/state" "$dir/mail" "$dir/home"
 chown dovecot:dovecot "$dir/mail" "$dir/home"
 sed -e "s|@DIR@|$dir|g" -e "s|@PORT@|$port|g" -e "s|@PASSWORD@|${IMAP_PASSWORD:-secret}|g" "$here/dovecot.conf" > "$dir/dovecot.conf"
-dovecot -c "$dir/dovecot.conf"
+# Its own output goes to a file: the daemon must not hold the caller's stdout open.
+dovecot -c "$dir/dovecot.conf" </dev/null >"$dir/start.log" 2>&1 || { cat "$dir/start.log" >&2; exit 1; }
 for i in $(seq 50); do
   (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && { echo "dovecot: listening on 127.0.0.1:$port"; exit 0; }
   sleep 0.2
