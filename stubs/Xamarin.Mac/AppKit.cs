@@ -8,10 +8,10 @@ using Foundation;
 namespace AppKit
 {
     public enum NSAlertStyle { Warning = 0, Informational = 1, Critical = 2 }
-    public enum NSAlertButtonReturn { First = 1000, Second = 1001, Third = 1002 }
-    public enum NSCellStateValue { Mixed = -1, Off = 0, On = 1 }
-    public enum NSWindowButton { CloseButton = 0, MiniaturizeButton = 1, ZoomButton = 2 }
-    public enum NSButtonType { MomentaryLightButton = 0, Switch = 3 }
+    public enum NSAlertButtonReturn { First = 1000 }
+    public enum NSCellStateValue { Off = 0, On = 1 }
+    public enum NSWindowButton { CloseButton = 0 }
+    public enum NSButtonType { Switch = 3 }
     public enum NSImageName { Caution, InfoFreestanding, StatusAvailable }
 
     public static class NSApplication
@@ -45,8 +45,6 @@ namespace AppKit
     public class NSView : NSObject
     {
         NSWindow window;
-        public NSView() { }
-        public NSView(IntPtr handle) : base(handle) { }
         public bool Hidden { get; set; }
         public string ToolTip { get; set; }
         internal NSView Superview { get; set; }

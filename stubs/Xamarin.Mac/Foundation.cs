@@ -27,8 +27,7 @@ namespace Foundation
     public class NSObject : IDisposable
     {
         public NSObject() { }
-        protected NSObject(IntPtr handle) { Handle = handle; }
-        public IntPtr Handle { get; }
+        protected NSObject(IntPtr handle) { }
 
         // Queues the action on the main loop (AppKit.Host), as the real run loop does.
         public void BeginInvokeOnMainThread(Action action) => AppKit.Host.Post(action);
@@ -40,7 +39,6 @@ namespace Foundation
     {
         public NSString(string value) { Value = value; }
         public string Value { get; }
-        public override string ToString() => Value;
     }
 
     public class NSUrl : NSObject
@@ -75,6 +73,5 @@ namespace Foundation
         public nuint Count => (nuint)indexes.Count;
         public IEnumerator<nuint> GetEnumerator() => indexes.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-        public bool Contains(nuint index) => indexes.Contains(index);
     }
 }
