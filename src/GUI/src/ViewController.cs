@@ -5443,7 +5443,6 @@ namespace MacMBoxExport
                                 readerObj = new MboxrdStorageReader(inputStream, false);
                                 iExportedMailCount = 0;
                                 iTotalMailCount = 0;
-                                new Thread(GetTotalMailsCount).Start();
 
                             }
                             catch (Exception ex1)
@@ -5461,6 +5460,7 @@ namespace MacMBoxExport
                                 TotMailCountList.Insert(iFileCount, iTotalMailCount);
                                 ExportedStatusList.Insert(iFileCount, "InProgress");
                                 TotExportedCountList.Insert(iFileCount, 0);
+                                new Thread(GetTotalMailsCount).Start();
 
                                 if (iTotalMailCount <= 0)
                                 {
