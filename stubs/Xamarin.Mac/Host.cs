@@ -78,7 +78,7 @@ namespace AppKit
             }
         }
 
-        // A modal's loop: runs queued main-thread work until a typed line answers it.
+        // The main loop's and a modal's wait: runs queued main-thread work until a line is typed.
         public static string ReadAnswer()
         {
             while (true)
@@ -103,13 +103,7 @@ namespace AppKit
             main.Controller.View.Window = new NSWindow();
             windows.Add(main);
             Appear(main.Controller);
-            while (true)
-            {
-                object item = Take(false, DateTime.MaxValue);
-                if (item is Action action) action();
-                else if (item == EndOfInput) Environment.Exit(0);
-                else Execute((string)item);
-            }
+            while (true) Execute(ReadAnswer());
         }
 
         static void Appear(NSViewController controller)
