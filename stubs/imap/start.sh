@@ -3,6 +3,7 @@
 # run as root with dovecot.conf, on 127.0.0.1:${IMAP_PORT:-10143}, password ${IMAP_PASSWORD:-secret}.
 # The program reaches it with YAHOO_HOST=localhost YAHOO_PORT=${IMAP_PORT:-10143}.
 set -e
+export PATH="$PATH:/usr/sbin"
 here=$(cd "$(dirname "$0")" && pwd)
 dir=${IMAP_DIR:-/tmp/mboxconverter-imap}
 port=${IMAP_PORT:-10143}
