@@ -39,11 +39,19 @@ namespace MacMBoxExport.Tests
         public void AnUntickedFileIsNotExported()
         {
             var app = new App();
-            string a = app.Mbox("a.mbox", 1), b = app.Mbox("b.mbox", 1);
-            string output = app.Run($"click Tab1AddFiles\n{a};{b}\nclick NextButton\nwait tab \"Choose Files\"\nclick Tab2Table 1\nclick NextButton\n"
+            string sent = app.Mbox("sent.mbox", 1), inbox = app.Mbox("inbox.mbox", 1);
+            string folder = Path.Combine(app.Home, "data/Mail"), archive = app.Mbox("Mail/Work/Deep/archive.mbox", 2);
+            app.Mbox("Mail/Apple.mbox/mbox", 1);
+            string output = app.Run($"click Tab1AddFiles\n{sent}\nclick Tab1AddFolder\n{folder}\nclick Tab1AddFiles\n{inbox}\nclick NextButton\n"
+                + "wait tab \"Choose Files\"\nclick Tab2Table 0\nclick Tab2Table 3\nclick NextButton\n"
                 + Export(app, app.User + "@yahoo.com", App.Password) + "wait Conversion Complete\nCancel\n\nshow\n");
-            Assert.Contains($"(1 rows) File | Total mails | Converted mails | Status\n  0: {a} | 1 | 1 | Complete\n", output);
-            Assert.DoesNotContain(b, output.Substring(output.LastIndexOf("tab ")));
+            Assert.Contains($"(2 rows) File | Total mails | Converted mails | Status\n  0: {archive} | 2 | 2 | Complete\n  1: {inbox} | 1 | 1 | Complete\n", output);
+            Assert.DoesNotContain("Message Saving failed", output);
+            var mailbox = app.Mailbox(app.User + "@yahoo.com");
+            string date = mailbox.Keys.Single(k => !k.Contains('/') && k != "INBOX");
+            Assert.Equal(2, mailbox[date + "/Work/Deep/archive.mbox"]);
+            Assert.Equal(1, mailbox[date + "/inbox.mbox"]);
+            Assert.Equal(3, mailbox.Values.Sum());
         }
 
         [Fact]

@@ -5307,11 +5307,12 @@ namespace MacMBoxExport
                                 continue;
                             }
                             upperPath = "";
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
-                                if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                                if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
