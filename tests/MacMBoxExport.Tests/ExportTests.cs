@@ -18,13 +18,16 @@ namespace MacMBoxExport.Tests
             string folder = Path.Combine(app.Home, "data/Mail");
             app.Mbox("Mail/Sub/x.mbox", 2);
             app.Mbox("Mail/Y.mbox/mbox", 4);
-            string output = app.Run($"click Tab1AddFolder\n{folder}\n" + App.ToPage3("Tab1AddFiles", big, small)
+            // Apple Mail's mailbox, which macOS offers as one file, added with Add Files: it can't be read as
+            // a file, so its row shows Skipped and the files after it are still saved.
+            string package = Path.Combine(folder, "Y.mbox");
+            string output = app.Run($"click Tab1AddFolder\n{folder}\n" + App.ToPage3("Tab1AddFiles", package, big, small)
                 + Export(app, app.User, App.Password) + "wait Conversion Complete\nOk\n\nshow\n");
 
             Assert.Contains("ALERT Informational: Conversion Complete", output);
             Assert.Contains("ALERT Informational: Trial version", output);
             Assert.Contains($"  0: {folder}/Sub/x.mbox | 2 | 2 | Complete\n", output);
-            Assert.Contains($"  2: {big} | 30 | 25 | Complete\n  3: {small} | 3 | 3 | Complete\n", output);
+            Assert.Contains($"  2: {package} | 0 | 0 | Skipped\n  3: {big} | 30 | 25 | Complete\n  4: {small} | 3 | 3 | Complete\n", output);
             var mailbox = app.Mailbox(app.User + "@yahoo.com");
             string date = mailbox.Keys.Single(k => !k.Contains('/') && k != "INBOX");
             Assert.Equal(25, mailbox[date + "/big.mbox"]);

@@ -134,19 +134,21 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ep);
                             Log.WriteErrorLog(" " + str + " in VC.Thread04");
+                            SkipFileInThread();
                             continue;
                         }
 
                         string fileFormatType = "";
                         string upperPath = "";
 
+                        int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                         try
                         {
-                            fileFormatType = inputListTab2[iFileCount];
+                            fileFormatType = inputListTab2[iTab2Index];
                             fileFormatType = fileFormatType.Substring(0, 1);
                             if (fileFormatType == "D")
                             {
-                                upperPath = RootFolder[iFileCount];
+                                upperPath = RootFolder[iTab2Index];
                                 int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                 if (indOfMatch != -1)
                                 {
@@ -182,6 +184,7 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex);
                             Log.WriteErrorLog(" " + str + " in VC.Thread05");
+                            SkipFileInThread();
                             continue;
                         }
 
@@ -245,7 +248,7 @@ namespace MacMBoxExport
                                     {
                                         if (fileNameOnly == "mbox")
                                         {
-                                            pstFilePath = pstFilePath + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
+                                            pstFilePath = Path.GetDirectoryName(pstFilePath) + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
                                         }
                                         else
                                         {
@@ -297,6 +300,7 @@ namespace MacMBoxExport
 
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread06");
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -327,6 +331,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread07");
                                 strExpString = "ErrorCode003: Error in creating pst file. " + str;
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -388,6 +393,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread08");
+                                SkipFileInThread();
                                 continue;
                             }
                         }
@@ -422,7 +428,11 @@ namespace MacMBoxExport
                             {
                                 readerObj.Dispose();
                             }
-                            inputStream.Close();
+                            if (inputStream != null)
+                            {
+                                inputStream.Close();
+                            }
+                            SkipFileInThread();
                             continue;
                         }
 
@@ -456,6 +466,7 @@ namespace MacMBoxExport
                                 readerObj.Dispose();
                             }
                             inputStream.Close();
+                            iFileCount = iFileCount + 1;
                             continue;
                         }
 
@@ -655,7 +666,7 @@ namespace MacMBoxExport
                                                     {
                                                         if (fileNameOnly == "mbox")
                                                         {
-                                                            pstFilePath = pstFilePath + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
+                                                            pstFilePath = Path.GetDirectoryName(pstFilePath) + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
                                                         }
                                                         else
                                                         {
@@ -923,20 +934,22 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread21");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
 
                             string upperPath = "";
                             string fileFormatType = "";
 
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
 
-                                fileFormatType = inputListTab2[iFileCount];
+                                fileFormatType = inputListTab2[iTab2Index];
                                 fileFormatType = fileFormatType.Substring(0, 1);
                                 if (fileFormatType == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
@@ -973,6 +986,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread22");
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1020,6 +1034,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread23");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1063,6 +1078,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread25");
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1088,6 +1108,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread26");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1100,6 +1123,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread27");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                iFileCount = iFileCount + 1;
                                 continue;
                             }
 
@@ -1340,6 +1366,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread33");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
 
                 }
@@ -1381,14 +1410,16 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread35");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             string upperPath = "";
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
-                                if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                                if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
@@ -1425,6 +1456,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread36");
+                                SkipFileInThread();
                                 continue;
 
                             }
@@ -1469,6 +1501,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread37");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             try
@@ -1505,6 +1538,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread39");
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1530,6 +1568,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread40");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1543,6 +1584,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread41");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                iFileCount = iFileCount + 1;
                                 continue;
                             }
 
@@ -1783,6 +1827,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread47");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
                 }
 
@@ -1824,15 +1871,17 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread48");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
 
                             string upperPath = "";
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
-                                if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                                if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
@@ -1869,6 +1918,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread49");
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1912,6 +1962,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread50");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             try
@@ -1949,6 +2000,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread52");
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1974,6 +2030,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread53");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -1987,6 +2046,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread54");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                iFileCount = iFileCount + 1;
                                 continue;
                             }
 
@@ -2122,7 +2184,7 @@ namespace MacMBoxExport
                                         var msgSaveOptions = new MsgSaveOptions(MailMessageSaveType.OutlookMessageFormatUnicode);
                                         msgSaveOptions.PreserveOriginalDates = true;
 
-                                        item.Save(filePath, SaveOptions.DefaultMsgUnicode);
+                                        item.Save(filePath, msgSaveOptions);
                                     }
                                     catch (Exception ex1)
                                     {
@@ -2225,6 +2287,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread60");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
 
                 }
@@ -2269,14 +2334,16 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread62");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             string upperPath = "";
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
-                                if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                                if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
@@ -2313,6 +2380,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread63");
+                                SkipFileInThread();
                                 continue;
 
                             }
@@ -2358,6 +2426,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread64");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             try
@@ -2408,6 +2477,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread67");
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -2433,6 +2507,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread68");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                SkipFileInThread();
                                 continue;
                             }
                             try
@@ -2444,6 +2521,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread69");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                iFileCount = iFileCount + 1;
                                 continue;
                             }
 
@@ -2634,7 +2714,7 @@ namespace MacMBoxExport
                                             {
                                                 attachmentData += fileName;
                                                 attachmentData += ";";
-                                                fileName.Trim();
+                                                fileName = fileName.Trim();
                                                 fileName = fileName.Replace(':', '_');
                                                 fileName = fileName.Replace('*', '_');
                                                 fileName = fileName.Replace('?', '_');
@@ -2852,6 +2932,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread86");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
 
                 }
@@ -2893,15 +2976,17 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread88");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
 
                             string upperPath = "";
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
-                                if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                                if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
@@ -2938,6 +3023,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread89");
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -2980,6 +3066,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread90");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             try
@@ -3032,6 +3119,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread93");
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -3057,6 +3149,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread94");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                SkipFileInThread();
                                 continue;
                             }
                             try
@@ -3068,6 +3163,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread95");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                iFileCount = iFileCount + 1;
                                 continue;
                             }
 
@@ -3232,7 +3330,7 @@ namespace MacMBoxExport
                                             {
                                                 attachmentNames += fileName;
                                                 attachmentNames += ";";
-                                                fileName.Trim();
+                                                fileName = fileName.Trim();
                                                 fileName = fileName.Replace(':', '_');
                                                 fileName = fileName.Replace('*', '_');
                                                 fileName = fileName.Replace('?', '_');
@@ -3351,6 +3449,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread102");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
 
                 }
@@ -3396,15 +3497,17 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex1);
                             Log.WriteErrorLog(" " + str + " in VC.Thread104");
+                            SkipFileInThread();
                             continue;
                         }
 
                         upperPath = "";
+                        int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                         try
                         {
-                            if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                            if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                             {
-                                upperPath = RootFolder[iFileCount];
+                                upperPath = RootFolder[iTab2Index];
                                 int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                 if (indOfMatch != -1)
                                 {
@@ -3441,6 +3544,7 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex1);
                             Log.WriteErrorLog(" " + str + " in VC.Thread105");
+                            SkipFileInThread();
                             continue;
                         }
 
@@ -3499,6 +3603,7 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex1);
                             Log.WriteErrorLog(" " + str + " in VC.Thread106");
+                            SkipFileInThread();
                             continue;
                         }
 
@@ -3561,6 +3666,11 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex1);
                             Log.WriteErrorLog(" " + str + " in VC.Thread109");
+                            if (inputStream != null)
+                            {
+                                inputStream.Close();
+                            }
+                            SkipFileInThread();
                             continue;
                         }
 
@@ -3586,6 +3696,9 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex1);
                             Log.WriteErrorLog(" " + str + " in VC.Thread110");
+                            readerObj.Dispose();
+                            inputStream.Close();
+                            SkipFileInThread();
                             continue;
                         }
                         try
@@ -3597,6 +3710,9 @@ namespace MacMBoxExport
                         {
                             string str = string.Format("{0} exception caught", ex1);
                             Log.WriteErrorLog(" " + str + " in VC.Thread111");
+                            readerObj.Dispose();
+                            inputStream.Close();
+                            iFileCount = iFileCount + 1;
                             continue;
                         }
 
@@ -3842,14 +3958,16 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread120");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
                             string upperPath = "";
+                            int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                             try
                             {
-                                if (inputListTab2[iFileCount].Substring(0, 1) == "D")
+                                if (inputListTab2[iTab2Index].Substring(0, 1) == "D")
                                 {
-                                    upperPath = RootFolder[iFileCount];
+                                    upperPath = RootFolder[iTab2Index];
                                     int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
                                     if (indOfMatch != -1)
                                     {
@@ -3886,6 +4004,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread121");
+                                SkipFileInThread();
                                 continue;
 
                             }
@@ -3933,6 +4052,7 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread122");
                                 count = 1;
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -3976,6 +4096,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread124");
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -4001,6 +4126,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread125");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -4013,6 +4141,9 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread126");
+                                readerObj.Dispose();
+                                inputStream.Close();
+                                iFileCount = iFileCount + 1;
                                 continue;
                             }
 
@@ -4255,7 +4386,7 @@ namespace MacMBoxExport
                                                 attachmentData += fileName;
                                                 attachmentData += "; ";
                                             }
-                                            fileName.Trim();
+                                            fileName = fileName.Trim();
                                             fileName = fileName.Replace(':', '_');
                                             fileName = fileName.Replace('*', '_');
                                             fileName = fileName.Replace('?', '_');
@@ -4270,7 +4401,10 @@ namespace MacMBoxExport
 
                                             String className = tempFolderForCSV + "/" + fileName;
 
-                                            attachment.Save(className);
+                                            if (fileName.Length > 0)
+                                            {
+                                                attachment.Save(className);
+                                            }
                                         }
                                     }
                                     catch (Exception ex1)
@@ -4438,12 +4572,21 @@ namespace MacMBoxExport
                                     {
                                         string str = string.Format("{0} exception caught", ex1);
                                         Log.WriteErrorLog(" " + str + " in VC.Thread144");
+                                        if (document != null)
+                                        {
+                                            document.Close();
+                                        }
+                                        if (outputStream != null)
+                                        {
+                                            outputStream.Close();
+                                        }
                                         message = readerObj.ReadNextMessage();
                                         message.BodyEncoding = Encoding.UTF8;
                                         if (File.Exists(filePath))
                                         {
                                             File.Delete(filePath);
                                         }
+                                        continue;
                                     }
 
                                     if (document != null)
@@ -4558,6 +4701,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread148");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
 
 
@@ -4707,17 +4853,17 @@ namespace MacMBoxExport
                                     string str = string.Format("{0} exception caught", ex1);
                                     Log.WriteErrorLog(" " + str + " in VC.Thread154");
 
-                                    iFileCount = iFileCount + 1;
-                                    iFileCountForDispaly++;
+                                    SkipFileInThread();
                                     continue;
                                 }
                                 fileFormatType = "";
                                 upperPath = "";
                                 parentDirPath = "";
                                 fullPath = "";
+                                int iTab2Index = inputListTab2.FindIndex(entry => entry.Substring(1) == path);
                                 try
                                 {
-                                    fileFormatType = inputListTab2[iFileCount];
+                                    fileFormatType = inputListTab2[iTab2Index];
                                     fileFormatType = fileFormatType.Substring(0, 1);
                                     if (fileFormatType == "D")
                                     {
@@ -4732,7 +4878,7 @@ namespace MacMBoxExport
                                                 fullPath = originalPath;
                                             }
 
-                                            upperPath = RootFolder[iFileCount];
+                                            upperPath = RootFolder[iTab2Index];
                                             int indOfMatch = path.IndexOf(upperPath, StringComparison.OrdinalIgnoreCase);
 
                                             if (indOfMatch != -1)
@@ -4781,13 +4927,13 @@ namespace MacMBoxExport
                                                         try
                                                         {
                                                             String msaTempFilePath = parentDirPath1 + "/" + subDir;
-                                                            if (!File.Exists(msaTempFilePath))
+                                                            if (!File.Exists(msaTempFilePath) || j == (subDirArr.Length - 1))
                                                             {
                                                                 if (j == (subDirArr.Length - 1))
                                                                 {
                                                                     try
                                                                     {
-                                                                        outputStream1 = new FileStream(msaTempFilePath, FileMode.Create, FileAccess.ReadWrite);
+                                                                        outputStream1 = new FileStream(msaTempFilePath, FileMode.Append, FileAccess.Write);
                                                                         writerObj1 = new MboxrdStorageWriter(outputStream1, false);
                                                                         continue;
                                                                     }
@@ -4825,8 +4971,7 @@ namespace MacMBoxExport
                                         {
                                             string str = string.Format("{0} exception caught", ex1);
                                             Log.WriteErrorLog(" " + str + " in VC.Thread157");
-                                            iFileCount = iFileCount + 1;
-                                            iFileCountForDispaly++;
+                                            SkipFileInThread();
                                             continue;
                                         }
                                     }
@@ -4868,36 +5013,31 @@ namespace MacMBoxExport
                                             try
                                             {
                                                 String msaTempFilePath = fullPath + "/" + upperPath;
-                                                if (!File.Exists(msaTempFilePath))
+                                                try
                                                 {
-                                                    try
+                                                    outputStream1 = new FileStream(msaTempFilePath, FileMode.Append, FileAccess.Write);
+                                                    writerObj1 = new MboxrdStorageWriter(outputStream1, false);
+                                                }
+                                                catch (Exception ex1)
+                                                {
+                                                    string str = string.Format("{0} exception caught", ex1);
+                                                    Log.WriteErrorLog(" " + str + " in VC.Thread155-0");
+                                                    if (writerObj1 != null)
                                                     {
-                                                        outputStream1 = new FileStream(msaTempFilePath, FileMode.Create, FileAccess.ReadWrite);
-                                                        writerObj1 = new MboxrdStorageWriter(outputStream1, false);
+                                                        writerObj1.Dispose();
                                                     }
-                                                    catch (Exception ex1)
-                                                    {
-                                                        string str = string.Format("{0} exception caught", ex1);
-                                                        Log.WriteErrorLog(" " + str + " in VC.Thread155-0");
-                                                        if (writerObj1 != null)
-                                                        {
-                                                            writerObj1.Dispose();
-                                                        }
-                                                        BeginInvokeOnMainThread(() => { MboxErrorAlert(); });
-                                                        iFileCount = iFileCount + 1;
-                                                        iFileCountForDispaly++;
-                                                        continue;
-
-                                                    }
+                                                    BeginInvokeOnMainThread(() => { MboxErrorAlert(); });
+                                                    SkipFileInThread();
+                                                    continue;
 
                                                 }
+
                                             }
                                             catch (Exception ex1)
                                             {
                                                 string str = string.Format("{0} exception caught", ex1);
                                                 Log.WriteErrorLog(" " + str + " in VC.Thread156-0");
-                                                iFileCount = iFileCount + 1;
-                                                iFileCountForDispaly++;
+                                                SkipFileInThread();
                                                 continue;
                                             }
                                         }
@@ -4907,8 +5047,7 @@ namespace MacMBoxExport
                                 {
                                     string str = string.Format("{0} exception caught", ex1);
                                     Log.WriteErrorLog(" " + str + " in VC.Thread158");
-                                    iFileCount = iFileCount + 1;
-                                    iFileCountForDispaly++;
+                                    SkipFileInThread();
                                     continue;
                                 }
 
@@ -4925,8 +5064,11 @@ namespace MacMBoxExport
                                 {
                                     string str = string.Format("{0} exception caught", ex1);
                                     Log.WriteErrorLog(" " + str + " in VC.Thread159");
-                                    iFileCount = iFileCount + 1;
-                                    iFileCountForDispaly++;
+                                    if (inputStream != null)
+                                    {
+                                        inputStream.Close();
+                                    }
+                                    SkipFileInThread();
                                     continue;
                                 }
 
@@ -4952,6 +5094,8 @@ namespace MacMBoxExport
                                     string str = string.Format("{0} exception caught", ex1);
                                     Log.WriteErrorLog(" " + str + " in VC.Thread160");
                                     iFileCount = iFileCount + 1;
+                                    readerObj.Dispose();
+                                    inputStream.Close();
                                     continue;
                                 }
                                 try
@@ -4965,6 +5109,8 @@ namespace MacMBoxExport
                                     string str = string.Format("{0} exception caught", ex1);
                                     Log.WriteErrorLog(" " + str + " in VC.Thread161");
                                     iFileCount = iFileCount + 1;
+                                    readerObj.Dispose();
+                                    inputStream.Close();
                                     continue;
                                 }
 
@@ -5012,9 +5158,9 @@ namespace MacMBoxExport
                                                 {
                                                     string str = string.Format("{0} exception caught", ex1);
                                                     Log.WriteErrorLog(" " + str + " in VC.Thread163");
-                                                    if (writerObj != null)
+                                                    if (writerObj1 != null)
                                                     {
-                                                        writerObj.Dispose();
+                                                        writerObj1.Dispose();
                                                     }
                                                 }
                                             }
@@ -5175,6 +5321,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread171");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
                 }
 
@@ -5302,8 +5451,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread175");
-                                iFileCount = iFileCount + 1;
-                                iFileCountForDispaly++;
+                                SkipFileInThread();
                                 continue;
                             }
                             upperPath = "";
@@ -5414,8 +5562,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread76");
-                                iFileCount = iFileCount + 1;
-                                iFileCountForDispaly++;
+                                SkipFileInThread();
                                 continue;
                             }
                             if (upperPath.Length > 0)
@@ -5450,8 +5597,11 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread177");
-                                iFileCount = iFileCount + 1;
-                                iFileCountForDispaly++;
+                                if (inputStream != null)
+                                {
+                                    inputStream.Close();
+                                }
+                                SkipFileInThread();
                                 continue;
                             }
 
@@ -5477,6 +5627,8 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread178");
                                 iFileCount = iFileCount + 1;
+                                readerObj.Dispose();
+                                inputStream.Close();
                                 continue;
                             }
 
@@ -5490,6 +5642,8 @@ namespace MacMBoxExport
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread179");
                                 iFileCount = iFileCount + 1;
+                                readerObj.Dispose();
+                                inputStream.Close();
                                 continue;
                             }
 
@@ -5683,6 +5837,9 @@ namespace MacMBoxExport
                     {
                         string str = string.Format("{0} exception caught", ex1);
                         Log.WriteErrorLog(" " + str + " in VC.Thread185");
+                        StopFlag = true;
+                        BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
+                        BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                     }
                 }
 
@@ -5701,7 +5858,7 @@ namespace MacMBoxExport
             {
                 BeginInvokeOnMainThread(() => { HideFirstProgressBar(); });
                 BeginInvokeOnMainThread(() => { UpdateExportStatusOnComplete(); });
-                BeginInvokeOnMainThread(() => { OnExportComplete(); });
+                BeginInvokeOnMainThread(() => { OnExportCompleteInCaseOfError(); });
                 string str = string.Format("{0} exception caught", ex1);
                 Log.WriteErrorLog(" " + str + " in VC.Thread186");
 

@@ -321,6 +321,25 @@ namespace MacMBoxExport
                 Log.WriteErrorLog(" " + logl + " in VC.TI01");
             }
         }
+        //To show a file that could not be converted as skipped and go on with the next file
+        //In :  - 
+        //Out : -
+        public void SkipFileInThread()
+        {
+            try
+            {
+                TotMailCountList.Insert(iFileCount, 0);
+                TotExportedCountList.Insert(iFileCount, 0);
+                ExportedStatusList.Insert(iFileCount, "Skipped");
+                iFileCount = iFileCount + 1;
+                iFileCountForDispaly = iFileCountForDispaly + 1;
+            }
+            catch (Exception ex)
+            {
+                string logl = string.Format("{0} exception caught", ex);
+                Log.WriteErrorLog(" " + logl + " in VC.SFT01");
+            }
+        }
         #endregion
         #region Get Total Mail Count from entire part
         //Mycode: 21 July 2016
@@ -343,6 +362,10 @@ namespace MacMBoxExport
             {
                 string logl = string.Format("{0} exception caught", ex);
                 Log.WriteErrorLog(" " + logl + " in VC.GTMC01");
+                if (FSMboxFile != null)
+                {
+                    FSMboxFile.Close();
+                }
                 iTotalMailCount = 0;
                 return;
             }
