@@ -463,6 +463,9 @@ namespace MacMBoxExport
                     Tab3Box3C2.Hidden = false;
                     Tab3Box3Text.Hidden = false;
 
+                    CheckPST1.Hidden = false;
+                    CheckPst2.Hidden = false;
+                    CheckPST3.Hidden = false;
                     CheckPST1.Enabled = false;
                     CheckPst2.Enabled = false;
                     CheckPST3.Enabled = false;

@@ -275,7 +275,7 @@ namespace MacMBoxExport
          			//start of Subject
          			try
          			{
-						strToRet = strToRet+qAppender+mapiMessageObj.Subject+qAppender+cAppender;
+						strToRet = strToRet+qAppender+mapiMessageObj.Subject.Replace("\"","")+qAppender+cAppender;
 						
 					}
 					catch
@@ -370,7 +370,7 @@ namespace MacMBoxExport
 								strattach+=strtosave;
 							    strattach+="; ";
 							    
-							    strtosave.Trim();
+							    strtosave = strtosave.Trim();
 		      					strtosave=strtosave.Replace(':', '_');
 		      					strtosave=strtosave.Replace('*', '_');
 		      					strtosave=strtosave.Replace('?', '_');
@@ -447,7 +447,7 @@ namespace MacMBoxExport
             	if(mailMessages.Subject.ToString().Length > 0)
             	{
             		subject = mailMessages.Subject.ToString();
-		      		subject.Trim();
+		      		subject = subject.Trim();
 		      		subject=subject.Replace(':', '_');
 		      		subject=subject.Replace('*', '_');
 		      		subject=subject.Replace('?', '_');

@@ -41,6 +41,7 @@ namespace MacMBoxExport
             {
                 entry.State = box.State == NSCellStateValue.On;
                 entry.Tab2TableList.ForEach(child => child.State = entry.State);
+                outlineView.ReloadItem(entry, true);
             };
             return box;
         }

@@ -439,7 +439,7 @@ namespace MacMBoxExport {
                         Icon = NSImage.ImageNamed (NSImageName.Caution), 
                         MessageText = "Ctitical error in initializing page 2 data." };
                     var resp = alert.RunModal ();
-                    Tab1HideBusyCursor ();
+                    Tab1HideBusyCursor ();NextButton.Enabled = true;
                     return;
                 }
                 if (inputListTab2.Count == 0) {

@@ -172,6 +172,8 @@ namespace AppKit
     {
         public new NSOutlineViewDataSource DataSource { get; set; }
         public new NSOutlineViewDelegate Delegate { get; set; }
+        // Each show asks the delegate for fresh views, so there is nothing cached to reload.
+        public void ReloadItem(NSObject item, bool reloadChildren) { }
     }
 
     public class NSViewController : NSObject
