@@ -393,9 +393,8 @@ namespace MacMBoxExport
                         {
                             Directory.CreateDirectory(strDestFilePath);
                         }
-                        catch(Exception Err)
+                        catch
                         {
-                            var Msg = string.Format("{0} exception caught", Err);
                             strDestFilePath = strDestFilePathTab3;
                         }
                     }
@@ -537,12 +536,11 @@ namespace MacMBoxExport
                             TBInstallFlag = 1; //Set flag to alert showing to user
                             DestPathField.StringValue = "";
                             Tab3Box2THelp.Hidden = false;
-                            var Msg = Constants.TAB3_TB_HELP_TEXT;
                             new NSAlert
                             {
                                 AlertStyle = NSAlertStyle.Warning,
                                 Icon = NSImage.ImageNamed(NSImageName.Caution),
-                                MessageText = Msg
+                                MessageText = Constants.TAB3_TB_HELP_TEXT
                             }.RunModal();
                         }
                     }

@@ -200,7 +200,7 @@ namespace MacMBoxExport
                                     string FilePathName = "";
                                     if (upperPath.Length == 0)
                                     {
-                                        pstFilePath = strDestFilePath + "" + "";
+                                        pstFilePath = strDestFilePath;
                                     }
                                     else
                                     {
@@ -216,7 +216,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                pstFilePath = strDestFilePath + "" + "";
+                                                pstFilePath = strDestFilePath;
                                             }
                                         }
                                         else
@@ -617,7 +617,7 @@ namespace MacMBoxExport
                                                     string FilePathName = "";
                                                     if (upperPath.Length == 0)
                                                     {
-                                                        pstFilePath = strDestFilePath + "" + "";
+                                                        pstFilePath = strDestFilePath;
                                                     }
                                                     else
                                                     {
@@ -633,7 +633,7 @@ namespace MacMBoxExport
                                                             }
                                                             else
                                                             {
-                                                                pstFilePath = strDestFilePath + "" + "";
+                                                                pstFilePath = strDestFilePath;
                                                             }
                                                         }
                                                         else
@@ -1171,7 +1171,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            filePath = strDestFilePath + "/" + "" + FileName + ".eml";
+                                            filePath = strDestFilePath + "/" + FileName + ".eml";
                                         }
 
                                     }
@@ -1198,7 +1198,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".eml";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".eml";
                                                 }
                                             }
                                             else
@@ -1216,7 +1216,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".eml";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".eml";
                                                 }
 
                                             }
@@ -1630,7 +1630,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            filePath = strDestFilePath + "/" + "" + FileName + ".emlx";
+                                            filePath = strDestFilePath + "/" + FileName + ".emlx";
                                         }
 
                                     }
@@ -1656,7 +1656,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".emlx";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".emlx";
                                                 }
                                             }
                                             else
@@ -1674,7 +1674,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".emlx";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".emlx";
                                                 }
                                             }
                                             i++;
@@ -2094,7 +2094,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            filePath = strDestFilePath + "/" + "" + FileName + ".msg";
+                                            filePath = strDestFilePath + "/" + FileName + ".msg";
                                         }
 
                                     }
@@ -2120,7 +2120,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".msg";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".msg";
                                                 }
                                             }
                                             else
@@ -2138,7 +2138,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".msg";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".msg";
                                                 }
                                             }
                                             i++;
@@ -2568,7 +2568,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            filePath = strDestFilePath + "/" + "" + FileName + ".html";
+                                            filePath = strDestFilePath + "/" + FileName + ".html";
                                         }
 
                                     }
@@ -2612,7 +2612,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".html";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".html";
                                                 }
 
                                             }
@@ -3211,7 +3211,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            filePath = strDestFilePath + "/" + "" + FileName + ".mht";
+                                            filePath = strDestFilePath + "/" + FileName + ".mht";
                                         }
 
                                     }
@@ -3237,7 +3237,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".mht";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".mht";
                                                 }
                                             }
                                             else
@@ -3255,7 +3255,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".mht";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".mht";
                                                 }
                                             }
                                             i++;
@@ -3554,7 +3554,7 @@ namespace MacMBoxExport
                         {
                             if (upperPath.Length == 0)
                             {
-                                fullPath = strDestFilePath + "";
+                                fullPath = strDestFilePath;
 
                             }
                             else if (fileNameOnly == "mbox")
@@ -3570,7 +3570,7 @@ namespace MacMBoxExport
                                 }
                                 else
                                 {
-                                    fullPath = strDestFilePath + "";
+                                    fullPath = strDestFilePath;
                                 }
 
                             }
@@ -4188,7 +4188,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            filePath = strDestFilePath + "/" + "" + FileName + ".html";
+                                            filePath = strDestFilePath + "/" + FileName + ".html";
                                         }
 
                                     }
@@ -4232,7 +4232,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    filePath = strDestFilePath + "/" + "" + FileName + "_" + i + ".html";
+                                                    filePath = strDestFilePath + "/" + FileName + "_" + i + ".html";
                                                 }
 
                                             }

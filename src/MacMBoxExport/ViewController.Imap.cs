@@ -162,9 +162,7 @@ namespace MacMBoxExport
 		      	   {
 		      		imapClient.Dispose();
 		      		   		
-						int portnum = 993;
-					
-			            portnum = int.Parse(IMAPPort);
+						int portnum = int.Parse(IMAPPort);
 			            try
 			            {	
 			               		imapClient = new ImapClient(IMAPHost, portnum, IMAPEmail, IMAPPass);

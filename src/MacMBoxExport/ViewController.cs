@@ -77,7 +77,7 @@ namespace MacMBoxExport {
                 coloredtitle.AddAttribute(NSStringAttributeKey.ForegroundColor,color,range);
                 Tab3Box2THelp.Cell.AttributedTitle = coloredtitle;
             }catch(Exception ex){
-                string errorText = string.Format("{0} exception caught", (object)ex);
+                string errorText = string.Format("{0} exception caught", ex);
                 Log.WriteErrorLog(" "+errorText+" in VC.AwakeFromNib func");
             }
         }
@@ -94,7 +94,7 @@ namespace MacMBoxExport {
                 }
                 return sb.ToString ();
             } catch(Exception e){
-                 string p = string.Format("{0} exception caught", (object)e);
+                 string p = string.Format("{0} exception caught", e);
                  Log.WriteErrorLog(" "+p+" in GetMD5Hash func");
                  return "";
             }
@@ -148,7 +148,7 @@ namespace MacMBoxExport {
                     PopupExportType.SelectItem (0);
                 }
             }catch(Exception q){
-                 string q1 = string.Format("{0} exception caught", (object)q);
+                 string q1 = string.Format("{0} exception caught", q);
                  Log.WriteErrorLog(" "+q1+" in ViewWillAppear func");
                  ActLic.Enabled = true;
                  ActLic.Hidden = false;
@@ -178,7 +178,7 @@ namespace MacMBoxExport {
                     Tab3Box4TextHost.Hidden=true;Tab3Box4EditHost.Hidden=true;Tab3Box4TextPort.Hidden=true;Tab3Box4EditPort.Hidden=true;
                     IMAPEmail="";IMAPPass="";IMAPHost=Constants.YAHOO_HOST;IMAPPort=Constants.YAHOO_PORT;
                 } catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init00 func");
                 }
                 try{
@@ -192,7 +192,7 @@ namespace MacMBoxExport {
                     Tab3Box4EditPort.StringValue="993";
                     ComboExportType.Hidden=true;
                 }catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init1 func");
                 }
                 //Saving Data Naming Convention
@@ -212,7 +212,7 @@ namespace MacMBoxExport {
                     PopupNameCon.SelectItem (0);
                     PopupNameCon.Enabled = false;
                 } catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init2");
                 }
                 try {//Checkboxes
@@ -222,7 +222,7 @@ namespace MacMBoxExport {
                     CheckPst2.State = NSCellStateValue.Off;
                     CheckPST3.Enabled = true;
                 } catch(Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init3");
                 }
                 try {//Populating CheckPST3 with values
@@ -236,7 +236,7 @@ namespace MacMBoxExport {
                     CheckPST3.AddItem ("10 GB");
                     CheckPST3.SelectItem (0);
                 } catch(Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init4");
                 }
                 
@@ -249,7 +249,7 @@ namespace MacMBoxExport {
                         Directory.CreateDirectory (strlogStorePath);
                     }
                 } catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init5");
                 }
                 
@@ -257,14 +257,14 @@ namespace MacMBoxExport {
                 try {
                     Syncfusion.Licensing.SyncfusionLicenseProvider.RegisterLicense("SYNCFUSION_LICENSE_KEY_PLACEHOLDER");
                 } catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init6");
                     NSAlert alert = new NSAlert () { 
                         AlertStyle = NSAlertStyle.Warning, 
                         Icon = NSImage.ImageNamed (NSImageName.Caution), 
                         MessageText = "Couldn't initialize PDF conversion functionality. PDF conversion will not work."
                     };
-                    var resp = alert.RunModal ();
+                    alert.RunModal ();
                 }
                 try {//Navigation buttons initialization
                     BackButton.Enabled = false;
@@ -272,7 +272,7 @@ namespace MacMBoxExport {
                     StopButton.Hidden = true;
                     StopFlag = false;
                 } catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init7");
                 }
                 try {//Tab View Initialization
@@ -281,7 +281,7 @@ namespace MacMBoxExport {
                     var objTab1 = TabView.Item (0);
                     TabView.Select (objTab1);
                 } catch (Exception e) {
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in init8");
                 }
                 FirstProgressBar.Hidden = true;
@@ -307,7 +307,7 @@ namespace MacMBoxExport {
                 bSelectedChcekBox2Val=false;
                 downButton=false;
             }catch(Exception q){
-                string q1 = string.Format("{0} exception caught", (object)q);
+                string q1 = string.Format("{0} exception caught", q);
                 Log.WriteErrorLog(" "+q1+" in init9");
             }
         }
@@ -318,7 +318,7 @@ namespace MacMBoxExport {
             try {
              base.ViewDidLoad ();
             }catch(Exception e){
-                 string p = string.Format("{0} exception caught", (object)e);
+                 string p = string.Format("{0} exception caught", e);
                  Log.WriteErrorLog(" "+p+" in ViewDidLoad func");
             }
         }
@@ -328,7 +328,7 @@ namespace MacMBoxExport {
             try {
                 View.Window.Title = strTitle;
             } catch(Exception e) {
-                 string p = string.Format("{0} exception caught", (object)e);
+                 string p = string.Format("{0} exception caught", e);
                  Log.WriteErrorLog(" "+p+" in SetWindowTitle func");
             }
         }
@@ -357,7 +357,7 @@ namespace MacMBoxExport {
                 }
                 return rtn;
             } catch(Exception e) {
-                string p = string.Format("{0} exception caught", (object)e);
+                string p = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+p+" in FindFileInInputList func");
                 return false;
             }
@@ -389,7 +389,7 @@ namespace MacMBoxExport {
                 }
                 return rtn;
             } catch(Exception e) {
-                string p = string.Format("{0} exception caught", (object)e);
+                string p = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+p+" in FindFileInInputList2 func");
                 return false;
             }
@@ -411,7 +411,7 @@ namespace MacMBoxExport {
                 }
                 return rtn;
             } catch(Exception e) {
-                string p = string.Format("{0} exception caught", (object)e);
+                string p = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+p+" in FindFileInInputListFin func");
                 return false;
             }
@@ -430,7 +430,7 @@ namespace MacMBoxExport {
                     mret = FillDataforTab2 ();
                 } catch (Exception e) {
                     mret = 1;Tab1HideBusyCursor ();NextButton.Enabled = true;
-                    string q = string.Format("{0} exception caught", (object)e);
+                    string q = string.Format("{0} exception caught", e);
                     Log.WriteErrorLog(" "+q+" in NextButtonClick01 func");
                 }
                 if (mret == 1) {
@@ -438,7 +438,7 @@ namespace MacMBoxExport {
                         AlertStyle = NSAlertStyle.Critical, 
                         Icon = NSImage.ImageNamed (NSImageName.Caution), 
                         MessageText = "Ctitical error in initializing page 2 data." };
-                    var resp = alert.RunModal ();
+                    alert.RunModal ();
                     Tab1HideBusyCursor ();NextButton.Enabled = true;
                     return;
                 }
@@ -447,7 +447,7 @@ namespace MacMBoxExport {
                         AlertStyle = NSAlertStyle.Informational, 
                         Icon = NSImage.ImageNamed (NSImageName.Caution), 
                         MessageText = "No mbox file found" };
-                    var resp = alert.RunModal ();
+                    alert.RunModal ();
                     Tab1HideBusyCursor ();NextButton.Enabled = true;
                     return;
                 }
@@ -458,7 +458,7 @@ namespace MacMBoxExport {
                 NextButton.Title = "Next";Tab1HideBusyCursor ();NextButton.Enabled = true;
             } catch (Exception e) {
                 Tab1HideBusyCursor ();NextButton.Enabled = true;
-                string q = string.Format("{0} exception caught", (object)e);
+                string q = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+q+" in NextButtonClick02 func");
             }
         }
@@ -492,7 +492,7 @@ namespace MacMBoxExport {
                     break;
                 }
             } catch(Exception e) {
-                 string p = string.Format("{0} exception caught", (object)e);
+                 string p = string.Format("{0} exception caught", e);
                  Log.WriteErrorLog(" "+p+" in PSTSplitSizeCalculation func");
                  lPSTFileSplitSize = (long)(System.Math.Pow (1024, 2) * 500);
             }
@@ -567,7 +567,7 @@ namespace MacMBoxExport {
                 Tab2Table.Delegate = new Tab2TableDelegate (Tab2DataSourceObj);
                 return 0;
             } catch(Exception e) {
-                 string q = string.Format("{0} exception caught", (object)e);
+                 string q = string.Format("{0} exception caught", e);
                  Log.WriteErrorLog(" "+q+" in FillDataforTab2 func");
                  return 1;
             }
@@ -623,9 +623,9 @@ namespace MacMBoxExport {
                 Tab4Table.ReloadData ();
                 Tab4Table.ScrollRowToVisible (iFileCountForDispaly - 1);
                 
-                Tab4FileCount.DoubleValue = (double)iFileCount;
+                Tab4FileCount.DoubleValue = iFileCount;
             } catch(Exception e) {
-                string q = string.Format("{0} exception caught", (object)e);
+                string q = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+q+" in UpdateExportStatus func");
             }
         }
@@ -650,9 +650,9 @@ namespace MacMBoxExport {
                 Tab4Table.Delegate = new Tab4TableDelegate (Tab4DataSourceObj);
                 Tab4Table.ReloadData ();
 
-                Tab4FileCount.DoubleValue = (double)iFileCount;
+                Tab4FileCount.DoubleValue = iFileCount;
             } catch(Exception e) {
-                string q = string.Format("{0} exception caught", (object)e);
+                string q = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+q+" in UpdateExportStatusOnComplete func");
             }
         }
@@ -663,7 +663,7 @@ namespace MacMBoxExport {
                 FileProgress = ProgressValue * iFileCountForDispaly;
                 Tab4ProgressBar.DoubleValue = FileProgress;
             } catch(Exception e) {
-                string q = string.Format("{0} exception caught", (object)e);
+                string q = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+q+" in UpdateProgressBar func");
             }
         }
@@ -674,7 +674,7 @@ namespace MacMBoxExport {
                 IntermediateProgress += IntermediateProgressValue;
                 Tab4ProgressBar.DoubleValue = FileProgress+IntermediateProgress;
             } catch(Exception e) {
-                string q = string.Format("{0} exception caught", (object)e);
+                string q = string.Format("{0} exception caught", e);
                 Log.WriteErrorLog(" "+q+" in UpdateIntermediateProgressBar func");
             }
         }
@@ -686,7 +686,7 @@ namespace MacMBoxExport {
                 Icon = NSImage.ImageNamed (NSImageName.Caution), 
                 MessageText = strExpString
             };
-            var resp = alert.RunModal ();
+            alert.RunModal ();
         }
         
         public void OnExportComplete()
@@ -730,7 +730,7 @@ namespace MacMBoxExport {
                         Icon = NSImage.ImageNamed (NSImageName.InfoFreestanding), 
                         MessageText = "Trial version"
                     };
-                    var resp = alert.RunModal ();
+                    alert.RunModal ();
                 }
                 if(iRtnVal==1000){
                     Process.Start(new ProcessStartInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop)+"/TalsaTix/MBOXConverter/SavingLog.txt") { UseShellExecute = true });
@@ -739,7 +739,7 @@ namespace MacMBoxExport {
                     Process.Start(strDestFilePath);                
                 }
             } catch(Exception e) {
-                 string q = string.Format("{0} exception caught", (object)e);
+                 string q = string.Format("{0} exception caught", e);
                  Log.WriteErrorLog(" "+q+" in OnExportComplete func");
             }
         }
