@@ -51,7 +51,7 @@ namespace MacMBoxExport
                     };
                     obj_Alert.RunModal();
                 }
-                if (result == 1000)
+                if (result == (int)NSAlertButtonReturn.First)
                 {
                     string strLogFileLocation = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/MBOXConverter/SavingLog.txt";
 

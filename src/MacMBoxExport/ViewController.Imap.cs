@@ -153,12 +153,12 @@ namespace MacMBoxExport
 		    		
 		      		nint answer=IMAPAlert.RunModal();
 		      		
-		      		if(answer == 1000)
+		      		if(answer == (int)NSAlertButtonReturn.First)
 		      		{
 		      			SkipFile = true;
 		      			IMAPAppendAlertReturnFlag = 1;
 		      		}
-		      		if(answer == 1001)
+		      		if(answer == (int)NSAlertButtonReturn.Second)
 		      	   {
 		      		imapClient.Dispose();
 		      		   		
@@ -177,7 +177,7 @@ namespace MacMBoxExport
 				     	}
 		      		    		
 		      		}
-		      		if(answer == 1002)
+		      		if(answer == (int)NSAlertButtonReturn.Third)
 		      	   {
 		      		IMAPAppendAlertReturnFlag = 1;
 		      	   }

@@ -732,7 +732,7 @@ namespace MacMBoxExport {
                     };
                     alert.RunModal ();
                 }
-                if(iRtnVal==1000){
+                if(iRtnVal==(int)NSAlertButtonReturn.First){
                     Process.Start(new ProcessStartInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop)+"/TalsaTix/MBOXConverter/SavingLog.txt") { UseShellExecute = true });
                 }
                 if(iExportType!=9) {

@@ -8,7 +8,7 @@ using Foundation;
 namespace AppKit
 {
     public enum NSAlertStyle { Warning = 0, Informational = 1, Critical = 2 }
-    public enum NSAlertButtonReturn { First = 1000 }
+    public enum NSAlertButtonReturn { First = 1000, Second = 1001, Third = 1002 }
     public enum NSCellStateValue { Off = 0, On = 1 }
     public enum NSWindowButton { CloseButton = 0 }
     public enum NSButtonType { Switch = 3 }
