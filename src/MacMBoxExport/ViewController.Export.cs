@@ -50,7 +50,7 @@ namespace MacMBoxExport
                 if (iExportType == 0)
                 {
                     string pstFilePath = "";
-                    int xxx = 1;
+                    int pstNumber = 1;
                     FolderInfo folder = null;
 
 
@@ -63,8 +63,8 @@ namespace MacMBoxExport
 
                             while (File.Exists(pstFilePath))
                             {
-                                pstFilePath = strDestFilePath + "/MBOXConverterPST_" + xxx.ToString() + ".pst";
-                                xxx++;
+                                pstFilePath = strDestFilePath + "/MBOXConverterPST_" + pstNumber.ToString() + ".pst";
+                                pstNumber++;
 
                             }
                         }
@@ -242,20 +242,20 @@ namespace MacMBoxExport
 
                                     }
 
-                                    xxx = 1;
+                                    pstNumber = 1;
 
                                     while (File.Exists(pstFilePath))
                                     {
                                         if (fileNameOnly == "mbox")
                                         {
-                                            pstFilePath = Path.GetDirectoryName(pstFilePath) + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
+                                            pstFilePath = Path.GetDirectoryName(pstFilePath) + "/" + fileOnlyPath + "_" + pstNumber.ToString() + ".pst";
                                         }
                                         else
                                         {
-                                            pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + "_" + xxx.ToString() + ".pst";
+                                            pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + "_" + pstNumber.ToString() + ".pst";
 
                                         }
-                                        xxx++;
+                                        pstNumber++;
                                     }
                                 }
                                 else
@@ -277,20 +277,20 @@ namespace MacMBoxExport
                                     {
                                         pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + ".pst";
                                     }
-                                    xxx = 1;
+                                    pstNumber = 1;
 
                                     while (File.Exists(pstFilePath))
                                     {
                                         if (fileNameOnly == "mbox")
                                         {
-                                            pstFilePath = strDestFilePath + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
+                                            pstFilePath = strDestFilePath + "/" + fileOnlyPath + "_" + pstNumber.ToString() + ".pst";
                                         }
                                         else
                                         {
-                                            pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + "_" + xxx.ToString() + ".pst";
+                                            pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + "_" + pstNumber.ToString() + ".pst";
 
                                         }
-                                        xxx++;
+                                        pstNumber++;
                                     }
                                 }
 
@@ -508,12 +508,12 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                xxx = 1;
-                                                pstFilePath = strDestFilePath + "/MBOXConverterPST_" + xxx.ToString() + ".pst";
+                                                pstNumber = 1;
+                                                pstFilePath = strDestFilePath + "/MBOXConverterPST_" + pstNumber.ToString() + ".pst";
                                                 while (File.Exists(pstFilePath))
                                                 {
-                                                    pstFilePath = strDestFilePath + "/MBOXConverterPST_" + xxx.ToString() + ".pst";
-                                                    xxx++;
+                                                    pstFilePath = strDestFilePath + "/MBOXConverterPST_" + pstNumber.ToString() + ".pst";
+                                                    pstNumber++;
                                                 }
                                             }
                                             catch (Exception ex1)
@@ -660,20 +660,20 @@ namespace MacMBoxExport
 
                                                     }
 
-                                                    xxx = 1;
+                                                    pstNumber = 1;
 
                                                     while (File.Exists(pstFilePath))
                                                     {
                                                         if (fileNameOnly == "mbox")
                                                         {
-                                                            pstFilePath = Path.GetDirectoryName(pstFilePath) + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
+                                                            pstFilePath = Path.GetDirectoryName(pstFilePath) + "/" + fileOnlyPath + "_" + pstNumber.ToString() + ".pst";
                                                         }
                                                         else
                                                         {
-                                                            pstFilePath = strDestFilePath + "/" + upperPath + "/" + fileNameOnlyWithoutExt + "_" + xxx.ToString() + ".pst";
+                                                            pstFilePath = strDestFilePath + "/" + upperPath + "/" + fileNameOnlyWithoutExt + "_" + pstNumber.ToString() + ".pst";
 
                                                         }
-                                                        xxx++;
+                                                        pstNumber++;
                                                     }
                                                 }
                                                 else
@@ -692,20 +692,20 @@ namespace MacMBoxExport
                                                     {
                                                         pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + ".pst";
                                                     }
-                                                    xxx = 1;
+                                                    pstNumber = 1;
 
                                                     while (File.Exists(pstFilePath))
                                                     {
                                                         if (fileNameOnly == "mbox")
                                                         {
-                                                            pstFilePath = strDestFilePath + "/" + fileOnlyPath + "_" + xxx.ToString() + ".pst";
+                                                            pstFilePath = strDestFilePath + "/" + fileOnlyPath + "_" + pstNumber.ToString() + ".pst";
                                                         }
                                                         else
                                                         {
-                                                            pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + "_" + xxx.ToString() + ".pst";
+                                                            pstFilePath = strDestFilePath + "/" + fileNameOnlyWithoutExt + "_" + pstNumber.ToString() + ".pst";
 
                                                         }
-                                                        xxx++;
+                                                        pstNumber++;
                                                     }
                                                 }
 
@@ -904,7 +904,7 @@ namespace MacMBoxExport
                                 break;
                             }
 
-                            int count = 0;
+                            int folderMissing = 0;
 
                             IntermediateProgress = 0;
 
@@ -933,7 +933,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread21");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -1033,7 +1033,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread23");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -1042,18 +1042,18 @@ namespace MacMBoxExport
                             {
                                 if (Directory.Exists(fullPath))
                                 {
-                                    count = 0;
+                                    folderMissing = 0;
                                 }
                                 else
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                             }
                             catch (Exception ex1)
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread24");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
                             MboxrdStorageReader readerObj = null;
@@ -1129,7 +1129,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            int xxx = 0;
+                            int mailNumber = 0;
                             while (message != null)
                             {
                                 try
@@ -1139,7 +1139,7 @@ namespace MacMBoxExport
                                         break;
                                     }
 
-                                    xxx++;
+                                    mailNumber++;
                                     MapiMessage item = null;
                                     string filePath;
                                     string FileName = "";
@@ -1149,9 +1149,9 @@ namespace MacMBoxExport
                                     {
 
                                         item = MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat);
-                                        FileName = GetSavingName(item, message, xxx);
+                                        FileName = GetSavingName(item, message, mailNumber);
 
-                                        if (count == 0)
+                                        if (folderMissing == 0)
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
@@ -1192,7 +1192,7 @@ namespace MacMBoxExport
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     filePath = fullPath + "/" + FileName + "_" + i + ".eml";
                                                 }
@@ -1203,7 +1203,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     if (upperPath.Length == 0)
                                                     {
@@ -1384,7 +1384,7 @@ namespace MacMBoxExport
                             }
 
                             IntermediateProgress = 0;
-                            int count = 0;
+                            int folderMissing = 0;
                             FileInfo fileInfo;
                             string fileNameOnly = "";
                             string fileNameOnlyWithoutExt = " ";
@@ -1409,7 +1409,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread35");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -1500,7 +1500,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread37");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -1508,18 +1508,18 @@ namespace MacMBoxExport
                             {
                                 if (Directory.Exists(fullPath))
                                 {
-                                    count = 0;
+                                    folderMissing = 0;
                                 }
                                 else
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                             }
                             catch (Exception ex1)
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread38");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
 
@@ -1590,7 +1590,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            int xxx = 0;
+                            int mailNumber = 0;
                             while (message != null)
                             {
                                 try
@@ -1600,7 +1600,7 @@ namespace MacMBoxExport
                                         break;
                                     }
 
-                                    xxx++;
+                                    mailNumber++;
                                     MapiMessage item = null;
                                     string filePath;
                                     string FileName = "";
@@ -1608,8 +1608,8 @@ namespace MacMBoxExport
                                     {
 
                                         item = MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat);
-                                        FileName = GetSavingName(item, message, xxx);
-                                        if (count == 0)
+                                        FileName = GetSavingName(item, message, mailNumber);
+                                        if (folderMissing == 0)
                                         {
 
                                             if (fileNameOnly == "mbox")
@@ -1650,7 +1650,7 @@ namespace MacMBoxExport
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     filePath = fullPath + "/" + FileName + "_" + i + ".emlx";
                                                 }
@@ -1661,7 +1661,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     if (upperPath.Length == 0)
                                                     {
@@ -1845,7 +1845,7 @@ namespace MacMBoxExport
                             }
                             IntermediateProgress = 0;
 
-                            int count = 0;
+                            int folderMissing = 0;
                             FileInfo fileInfo;
                             string fileNameOnly = "";
                             string fileNameOnlyWithoutExt = " ";
@@ -1870,7 +1870,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread48");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -1961,7 +1961,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread50");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -1969,18 +1969,18 @@ namespace MacMBoxExport
                             {
                                 if (Directory.Exists(fullPath))
                                 {
-                                    count = 0;
+                                    folderMissing = 0;
                                 }
                                 else
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                             }
                             catch (Exception ex1)
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread51");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
 
@@ -2052,7 +2052,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            int xxx = 0;
+                            int mailNumber = 0;
                             while (message != null)
                             {
                                 try
@@ -2063,7 +2063,7 @@ namespace MacMBoxExport
                                         break;
                                     }
 
-                                    xxx++;
+                                    mailNumber++;
                                     MapiMessage item = null;
 
                                     string filePath;
@@ -2072,8 +2072,8 @@ namespace MacMBoxExport
                                     {
 
                                         item = MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat);
-                                        FileName = GetSavingName(item, message, xxx);
-                                        if (count == 0)
+                                        FileName = GetSavingName(item, message, mailNumber);
+                                        if (folderMissing == 0)
                                         {
 
                                             if (fileNameOnly == "mbox")
@@ -2114,7 +2114,7 @@ namespace MacMBoxExport
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     filePath = fullPath + "/" + FileName + "_" + i + ".msg";
                                                 }
@@ -2125,7 +2125,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     if (upperPath.Length == 0)
                                                     {
@@ -2308,7 +2308,7 @@ namespace MacMBoxExport
 
                             IntermediateProgress = 0;
 
-                            int count = 0;
+                            int folderMissing = 0;
                             FileInfo fileInfo;
                             string fileNameOnly = "";
                             string fileNameOnlyWithoutExt = " ";
@@ -2333,7 +2333,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread62");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -2425,7 +2425,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread64");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -2433,18 +2433,18 @@ namespace MacMBoxExport
                             {
                                 if (Directory.Exists(fullPath))
                                 {
-                                    count = 0;
+                                    folderMissing = 0;
                                 }
                                 else
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                             }
                             catch (Exception ex1)
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread65");
-                                count = 1;
+                                folderMissing = 1;
                             }
                             string attachmentFolderPath = "";
 
@@ -2457,7 +2457,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread66");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
 
@@ -2527,7 +2527,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            int xxx = 0;
+                            int mailNumber = 0;
                             while (message != null)
                             {
                                 try
@@ -2537,7 +2537,7 @@ namespace MacMBoxExport
                                         break;
                                     }
 
-                                    xxx++;
+                                    mailNumber++;
                                     MapiMessage item = null;
 
                                     string filePath;
@@ -2546,8 +2546,8 @@ namespace MacMBoxExport
                                     {
 
                                         item = MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat);
-                                        FileName = GetSavingName(item, message, xxx);
-                                        if (count == 0)
+                                        FileName = GetSavingName(item, message, mailNumber);
+                                        if (folderMissing == 0)
                                         {
 
                                             if (fileNameOnly == "mbox")
@@ -2588,7 +2588,7 @@ namespace MacMBoxExport
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     filePath = fullPath + "/" + FileName + "_" + i + ".html";
                                                 }
@@ -2599,7 +2599,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     if (upperPath.Length == 0)
                                                     {
@@ -2670,7 +2670,7 @@ namespace MacMBoxExport
                                     }
 
 
-                                    byte[] xx = File.ReadAllBytes(filePath);
+                                    byte[] htmlBytes = File.ReadAllBytes(filePath);
                                     var textData = string.Empty;
 
                                     try
@@ -2826,7 +2826,7 @@ namespace MacMBoxExport
                                     }
                                     textData += "\r\n";
 
-                                    textData += Encoding.UTF8.GetString(xx);
+                                    textData += Encoding.UTF8.GetString(htmlBytes);
 
                                     textData += "</body></html>";
                                     try
@@ -2950,7 +2950,7 @@ namespace MacMBoxExport
                             {
                                 break;
                             }
-                            int count = 0;
+                            int folderMissing = 0;
                             FileInfo fileInfo;
                             string fileNameOnly = "";
                             string fileNameOnlyWithoutExt = " ";
@@ -2975,7 +2975,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread88");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -3065,7 +3065,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread90");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -3073,18 +3073,18 @@ namespace MacMBoxExport
                             {
                                 if (Directory.Exists(fullPath))
                                 {
-                                    count = 0;
+                                    folderMissing = 0;
                                 }
                                 else
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                             }
                             catch (Exception ex1)
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread91");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
                             string attachmentFolderPath = "";
@@ -3098,7 +3098,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread92");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
 
@@ -3169,7 +3169,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            int xxx = 0;
+                            int mailNumber = 0;
                             while (message != null)
                             {
                                 try
@@ -3180,7 +3180,7 @@ namespace MacMBoxExport
                                         break;
                                     }
 
-                                    xxx++;
+                                    mailNumber++;
                                     MapiMessage item = null;
 
                                     string filePath;
@@ -3189,8 +3189,8 @@ namespace MacMBoxExport
                                     {
 
                                         item = MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat);
-                                        FileName = GetSavingName(item, message, xxx);
-                                        if (count == 0)
+                                        FileName = GetSavingName(item, message, mailNumber);
+                                        if (folderMissing == 0)
                                         {
 
                                             if (fileNameOnly == "mbox")
@@ -3231,7 +3231,7 @@ namespace MacMBoxExport
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     filePath = fullPath + "/" + FileName + "_" + i + ".mht";
                                                 }
@@ -3242,7 +3242,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     if (upperPath.Length == 0)
                                                     {
@@ -3932,7 +3932,7 @@ namespace MacMBoxExport
                             }
 
                             IntermediateProgress = 0;
-                            int count = 0;
+                            int folderMissing = 0;
                             FileInfo fileInfo;
                             string fileNameOnly = "";
                             string fileNameOnlyWithoutExt = " ";
@@ -3957,7 +3957,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread120");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -4051,7 +4051,7 @@ namespace MacMBoxExport
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread122");
-                                count = 1;
+                                folderMissing = 1;
                                 SkipFileInThread();
                                 continue;
                             }
@@ -4060,18 +4060,18 @@ namespace MacMBoxExport
                             {
                                 if (Directory.Exists(fullPath))
                                 {
-                                    count = 0;
+                                    folderMissing = 0;
                                 }
                                 else
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                             }
                             catch (Exception ex1)
                             {
                                 string str = string.Format("{0} exception caught", ex1);
                                 Log.WriteErrorLog(" " + str + " in VC.Thread123");
-                                count = 1;
+                                folderMissing = 1;
                             }
 
                             MboxrdStorageReader readerObj = null;
@@ -4147,7 +4147,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            int xxx = 0;
+                            int mailNumber = 0;
                             while (message != null)
                             {
                                 try
@@ -4157,7 +4157,7 @@ namespace MacMBoxExport
                                         break;
                                     }
 
-                                    xxx++;
+                                    mailNumber++;
                                     MapiMessage item = null;
 
                                     string filePath;
@@ -4166,8 +4166,8 @@ namespace MacMBoxExport
                                     {
 
                                         item = MapiMessage.FromMailMessage(message, MapiConversionOptions.UnicodeFormat);
-                                        FileName = GetSavingName(item, message, xxx);
-                                        if (count == 0)
+                                        FileName = GetSavingName(item, message, mailNumber);
+                                        if (folderMissing == 0)
                                         {
 
                                             if (fileNameOnly == "mbox")
@@ -4208,7 +4208,7 @@ namespace MacMBoxExport
                                         {
                                             if (fileNameOnly == "mbox")
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     filePath = fullPath + "/" + FileName + "_" + i + ".html";
                                                 }
@@ -4219,7 +4219,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                if (count == 0)
+                                                if (folderMissing == 0)
                                                 {
                                                     if (upperPath.Length == 0)
                                                     {
@@ -4727,7 +4727,7 @@ namespace MacMBoxExport
                 {
                     try
                     {
-                        int count = 0;
+                        int folderMissing = 0;
                         string originalPath = "";
 
                         String checkPath = FindThunderbirdPath();
@@ -4747,7 +4747,7 @@ namespace MacMBoxExport
 
                                 if (originalPath.Length <= 0)
                                 {
-                                    count = 1;
+                                    folderMissing = 1;
                                 }
                                 else
                                 {
@@ -4799,7 +4799,7 @@ namespace MacMBoxExport
                             }
                             else
                             {
-                                count = 1;
+                                folderMissing = 1;
                             }
                         }
                         catch (Exception ex1)
@@ -4869,7 +4869,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (count == 1)
+                                            if (folderMissing == 1)
                                             {
                                                 fullPath = strDestFilePath;
                                             }
@@ -4977,7 +4977,7 @@ namespace MacMBoxExport
                                     }
                                     else
                                     {
-                                        if (count == 1)
+                                        if (folderMissing == 1)
                                         {
                                             fullPath = strDestFilePath;
                                         }

@@ -141,17 +141,17 @@ namespace MacMBoxExport
 			{
 			
 			string strmsg = "Some problem encountered while saving the message, Connection lost. Try Again?";
-				NSAlert IMAPAlert= new NSAlert () {
+				NSAlert alert= new NSAlert () {
 	          			AlertStyle = NSAlertStyle.Warning,
 	           			Icon = NSImage.ImageNamed (NSImageName.Caution),
 					InformativeText = strmsg,
 					MessageText = "Message Saving failed"
 		    		};
-		    		IMAPAlert.AddButton("Abort");
-		    		IMAPAlert.AddButton("Retry");
-		    		IMAPAlert.AddButton("Ignore");
+		    		alert.AddButton("Abort");
+		    		alert.AddButton("Retry");
+		    		alert.AddButton("Ignore");
 		    		
-		      		nint answer=IMAPAlert.RunModal();
+		      		nint answer=alert.RunModal();
 		      		
 		      		if(answer == (int)NSAlertButtonReturn.First)
 		      		{
@@ -195,13 +195,13 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				NSAlert IMAPAlert= new NSAlert () {
+				NSAlert alert= new NSAlert () {
 	          			AlertStyle = NSAlertStyle.Warning,
 	           			Icon = NSImage.ImageNamed (NSImageName.Caution),
 					InformativeText = "Email or password is wrong. Please enter valid IMAP Email Address or Password.",
 					MessageText = "Authentication failed"
 		    		};
-		      		IMAPAlert.RunModal();
+		      		alert.RunModal();
 			}
 			catch(Exception e)
 			{
@@ -214,13 +214,13 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				NSAlert IMAPAlert= new NSAlert () {
+				NSAlert alert= new NSAlert () {
 	          			AlertStyle = NSAlertStyle.Warning,
 	           			Icon = NSImage.ImageNamed (NSImageName.Caution),
 					InformativeText = "Please enter valid IMAP host address.",
 					MessageText = "Authentication failed"
 		    		};
-		      		IMAPAlert.RunModal();
+		      		alert.RunModal();
 			}
 			catch(Exception e)
 			{
@@ -232,13 +232,13 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				NSAlert IMAPAlert= new NSAlert () {
+				NSAlert alert= new NSAlert () {
 	          			AlertStyle = NSAlertStyle.Warning,
 	           			Icon = NSImage.ImageNamed (NSImageName.Caution),
 					InformativeText = "Please check your internet connection or IMAP host address.",
 					MessageText = "Authentication failed"
 		    		};
-		      		IMAPAlert.RunModal();
+		      		alert.RunModal();
 			}
 			catch(Exception e)
 			{
