@@ -56,7 +56,7 @@ namespace MacMBoxExport
                     string strLogFileLocation = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/TalsaTix/MBOXConverter/SavingLog.txt";
 
                     //show log file to top
-                    System.Diagnostics.Process.Start(strLogFileLocation);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(strLogFileLocation) { UseShellExecute = true });
                 }
                 if (iExportType != 9)
                 {

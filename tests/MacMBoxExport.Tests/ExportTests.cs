@@ -95,6 +95,17 @@ namespace MacMBoxExport.Tests
         }
 
         [Fact]
+        public void AnExportThatFailsEndsAbortedAndOkOpensTheLog()
+        {
+            var app = new App();
+            Directory.CreateDirectory(Path.Combine(app.LogFolder, "SavingLog.txt"));
+            string output = app.Run(App.ToPage3("Tab1AddFiles", app.Mbox("a.mbox", 1)) + Export(app, app.User, App.Password)
+                + "wait not complete due to some error\nOk\n\n");
+            Assert.Contains("ALERT Informational: Aborted\n  MBox file conversion is not complete due to some error.", output);
+            Assert.Contains(Path.Combine(app.LogFolder, "SavingLog.txt"), app.Opened(1));
+        }
+
+        [Fact]
         public void BackFromPage4ReturnsToPage3ToExportAgain()
         {
             var app = new App();
